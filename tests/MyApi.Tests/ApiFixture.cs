@@ -77,20 +77,21 @@ namespace MyApi.Tests
         }
 
         /// <summary>
-        /// Puts a user straight into the store, then signs it in through the API.
+        /// Puts a user straight into the store, with AdminPassword as its password.
         /// </summary>
-        public async Task<HttpClient> ClientForNewUserAsync(string role, string? ministereId = null, string? nif = null)
+        public async Task<ApplicationUser> NewUserAsync(string role, string? ministereId = null, string? nif = null)
         {
             var userName = role.ToLowerInvariant() + Guid.NewGuid().ToString("N")[..8];
-            using (var scope = Services.CreateScope())
-            {
-                var userManager = scope.ServiceProvider.GetRequiredService<UserManager<ApplicationUser>>();
-                var user = new ApplicationUser { UserName = userName, Email = userName + "@test.local", MinistereId = ministereId, NIF = nif };
-                Assert.True((await userManager.CreateAsync(user, AdminPassword)).Succeeded);
-                Assert.True((await userManager.AddToRoleAsync(user, role)).Succeeded);
-            }
-            return await SignedInClientAsync(userName, AdminPassword);
+            using var scope = Services.CreateScope();
+            var userManager = scope.ServiceProvider.GetRequiredService<UserManager<ApplicationUser>>();
+            var user = new ApplicationUser { UserName = userName, Email = userName + "@test.local", MinistereId = ministereId, NIF = nif };
+            Assert.True((await userManager.CreateAsync(user, AdminPassword)).Succeeded);
+            Assert.True((await userManager.AddToRoleAsync(user, role)).Succeeded);
+            return user;
         }
+
+        public async Task<HttpClient> ClientForNewUserAsync(string role, string? ministereId = null, string? nif = null)
+            => await SignedInClientAsync((await NewUserAsync(role, ministereId, nif)).UserName!, AdminPassword);
 
         public async Task<HttpClient> SignedInClientAsync(string userName, string password)
         {
@@ -107,6 +108,7 @@ namespace MyApi.Tests
             using (var scope = Services.CreateScope())
                 await scope.ServiceProvider.GetRequiredService<AppDbContext>().Database.EnsureDeletedAsync();
             _smtpStop.Cancel();
+            Directory.Delete(MailFolder, true);
             await base.DisposeAsync();
         }
 
