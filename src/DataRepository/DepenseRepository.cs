@@ -41,35 +41,13 @@ namespace MyApi.DataRepository
 
         public async Task<IEnumerable<DepenseMinistereParArticleDto>> GetDepensesParMinistereAsync(string anneeFiscale, string ministereId)
         {
-            return await DepensesDeLAnnee(anneeFiscale)
-                .Where(d => d.MinistereId == ministereId)
-                .GroupBy(d => new { d.Alinea!.Paragraphe!.Article!.Id, d.Alinea.Paragraphe.Article.Designation })
-                .OrderBy(g => g.Key.Id)
-                .Select(g => new DepenseMinistereParArticleDto
-                {
-                    ArticleId = g.Key.Id,
-                    ArticleDesignation = g.Key.Designation,
-                    MontantAlloue = g.Sum(d => d.MontantAlloue),
-                    MontantEngage = g.Sum(d => d.MontantEngage),
-                    MontantDepense = g.Sum(d => d.MontantDepense)
-                })
-                .ToListAsync();
+            return await ParArticleAsync<DepenseMinistereParArticleDto>(
+                DepensesDeLAnnee(anneeFiscale).Where(d => d.MinistereId == ministereId));
         }
 
         public async Task<IEnumerable<DepenseParArticleDto>> GetDepenseTotalParArticleAsync(string anneeFiscale)
         {
-            return await DepensesDeLAnnee(anneeFiscale)
-                .GroupBy(d => new { d.Alinea!.Paragraphe!.Article!.Id, d.Alinea.Paragraphe.Article.Designation })
-                .OrderBy(g => g.Key.Id)
-                .Select(g => new DepenseParArticleDto
-                {
-                    ArticleId = g.Key.Id,
-                    ArticleDesignation = g.Key.Designation,
-                    MontantAlloue = g.Sum(d => d.MontantAlloue),
-                    MontantEngage = g.Sum(d => d.MontantEngage),
-                    MontantDepense = g.Sum(d => d.MontantDepense)
-                })
-                .ToListAsync();
+            return await ParArticleAsync<DepenseParArticleDto>(DepensesDeLAnnee(anneeFiscale));
         }
 
         /// <summary>
@@ -122,6 +100,26 @@ namespace MyApi.DataRepository
                 {
                     SectionId = g.Key.SectionId,
                     SectionDesignation = g.Key.Designation,
+                    MontantAlloue = g.Sum(d => d.MontantAlloue),
+                    MontantEngage = g.Sum(d => d.MontantEngage),
+                    MontantDepense = g.Sum(d => d.MontantDepense)
+                })
+                .ToListAsync();
+        }
+
+        /// <summary>
+        /// Une entrée par article (Depense -> Alinea -> Paragraphe -> Article), dans l'ordre des
+        /// articles.
+        /// </summary>
+        private static async Task<List<T>> ParArticleAsync<T>(IQueryable<Depense> depenses) where T : DepenseParArticleDto, new()
+        {
+            return await depenses
+                .GroupBy(d => new { d.Alinea!.Paragraphe!.Article!.Id, d.Alinea.Paragraphe.Article.Designation })
+                .OrderBy(g => g.Key.Id)
+                .Select(g => new T
+                {
+                    ArticleId = g.Key.Id,
+                    ArticleDesignation = g.Key.Designation,
                     MontantAlloue = g.Sum(d => d.MontantAlloue),
                     MontantEngage = g.Sum(d => d.MontantEngage),
                     MontantDepense = g.Sum(d => d.MontantDepense)

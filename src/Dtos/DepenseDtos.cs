@@ -15,18 +15,6 @@ namespace MyApi.Dtos
     }
 
     /// <summary>
-    /// Dépenses d'un ministère pour un article.
-    /// </summary>
-    public class DepenseMinistereParArticleDto
-    {
-        public string ArticleId { get; set; } = string.Empty;
-        public string ArticleDesignation { get; set; } = string.Empty;
-        public decimal MontantAlloue { get; set; }
-        public decimal MontantEngage { get; set; }
-        public decimal MontantDepense { get; set; }
-    }
-
-    /// <summary>
     /// Dépenses de tous les ministères pour un article.
     /// </summary>
     public class DepenseParArticleDto
@@ -36,6 +24,13 @@ namespace MyApi.Dtos
         public decimal MontantAlloue { get; set; }
         public decimal MontantEngage { get; set; }
         public decimal MontantDepense { get; set; }
+    }
+
+    /// <summary>
+    /// Dépenses d'un ministère pour un article.
+    /// </summary>
+    public class DepenseMinistereParArticleDto : DepenseParArticleDto
+    {
     }
 
     /// <summary>
