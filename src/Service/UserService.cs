@@ -145,9 +145,12 @@ public class UserService : IUserService
         }
         catch (Exception ex)
         {
-            // An email failure is only logged. The method still returns Success, so the caller
-            // cannot tell whether the credentials were delivered.
-            _logger.LogError(ex, "Utilisateur {Username} créé mais l'envoi de l'email a échoué.", user.UserName);
+            // Without the email the temporary password is lost, so the account is deleted and the
+            // caller is told that it was not created.
+            await _userManager.DeleteAsync(user);
+            _logger.LogError(ex, "Envoi de l'email à {Username} échoué, utilisateur supprimé.", user.UserName);
+            return ServiceResult<CreatedUserDto>.Failure(ServiceErrorType.Internal,
+                "L'envoi des identifiants par email a échoué : le compte n'a pas été créé.");
         }
 
         return ServiceResult<CreatedUserDto>.Success(new CreatedUserDto
@@ -182,8 +185,9 @@ public class UserService : IUserService
             var funcUsers = await _userManager.GetUsersInRoleAsync(RoleFonctionnaire);
 
             // Both role lists are loaded in full, and the ministry filter runs in memory. A user
-            // holding both roles appears once per role.
+            // holding both roles is kept once.
             users = rhUsers.Concat(funcUsers)
+                .DistinctBy(u => u.Id)
                 .Where(u => u.MinistereId == actor.MinistereId);
         }
         else

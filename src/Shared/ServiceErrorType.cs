@@ -10,6 +10,7 @@ namespace MyApi.Shared
         Unauthorized,
         Forbidden,
         NotFound,
-        Conflict
+        Conflict,
+        Internal
     }
 }

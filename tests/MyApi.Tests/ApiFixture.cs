@@ -112,7 +112,7 @@ namespace MyApi.Tests
             await base.DisposeAsync();
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

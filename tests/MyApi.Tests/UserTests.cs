@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Hosting;
 using MimeKit;
 using MyApi.Dtos;
 using Xunit;
@@ -37,6 +38,18 @@ namespace MyApi.Tests
                 Assert.Equal([role], me!.Roles);
                 Assert.Equal("M05", me.MinistereId);
             }
+        }
+
+        [Fact]
+        public async Task CreationFailsAndLeavesNoAccountWhenTheEmailIsNotSent()
+        {
+            var admin = await _api.SignedInClientAsync("admin", ApiFixture.AdminPassword);
+            var noMail = _api.WithWebHostBuilder(b => b.UseSetting("SmtpSettings:Port", ApiFixture.FreePort().ToString())).CreateClient();
+            noMail.DefaultRequestHeaders.Authorization = admin.DefaultRequestHeaders.Authorization;
+            var model = new RegisterModel { Username = "sansmail", Email = "sansmail@test.local", Prenom = "A", Nom = "B", Role = "RH" };
+
+            Assert.Equal(HttpStatusCode.InternalServerError, (await noMail.PostAsJsonAsync("/api/user", model)).StatusCode);
+            Assert.Equal(HttpStatusCode.OK, (await admin.PostAsJsonAsync("/api/user", model)).StatusCode);
         }
 
         [Fact]
